@@ -341,7 +341,7 @@ class SubtitlePro
             Log(s, "Present");
             // Lines are split on '\n' and '\r' is removed, so the result holds no blank entries
             // and no carriage returns.
-            string[] lines = s.Split('\n');
+            string[] lines = s.Replace('\r'.ToString(), "").Split('\n');
             foreach (string line in lines)
             {
                 if (string.IsNullOrEmpty(line) || line.Length == 0)
@@ -350,8 +350,6 @@ class SubtitlePro
                     sb.Append(line);
                 else
                 {
-                    // The first line is appended without '\r' removal; only later lines are
-                    // cleaned.
                     string line1 = line.Replace('\r'.ToString(), "");
                     sb.Append('\n'.ToString());
                     sb.Append(line1);
@@ -729,10 +727,29 @@ class GARVILINUtilities
         }
     }
 
+    internal static string _TranslateUrl = "";
+    public static string TranslateUrl
+    {
+        get
+        {
+            try
+            {
+                if (_TranslateUrl == "")
+                    _TranslateUrl = File.ReadAllText("GARVILINTranslateUrl.ini");
+            }
+            catch
+            {
+            }
+            if (_TranslateUrl == "")
+                _TranslateUrl = "https://translate.googleapis.com";
+            return _TranslateUrl;
+        }
+    }
+
     internal static string TranslateText(string input)
     {
         System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-        string url = String.Format("https://translate.googleapis.com/translate_a/single?client=gtx&sl=" +
+        string url = String.Format(TranslateUrl + "/translate_a/single?client=gtx&sl=" +
             SrcLanguage + "&tl=" + Language + "&dt=t&q={0}", Uri.EscapeUriString(input));
         System.Net.WebClient webClient = new System.Net.WebClient();
         var result = webClient.DownloadData(url);
