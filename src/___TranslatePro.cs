@@ -142,8 +142,15 @@ public class GameTranslate : IGameTranslate
         // The uid is the file name up to its first dot, so "a.en.txt" and "a.subtitle" share the
         // same "a.meta" placeholder file.
         string uid = fi.Name.Split('.')[0];
+        if (cc.canProcessTranslate(en, en.Length) == -1)
+            return en;
+        if (CommonTranslator.commons.ContainsKey(en.ToUpper()))
+            return CommonTranslator.commons[en.ToUpper()];
         string vn = GARVILINTranslatePro.PreTranslate(gamepath, uid, en);
+        Dictionary<string, string> groups = new Dictionary<string, string>();
+        vn = cc.preTranslation(ref groups, vn);
         vn = GARVILINUtilities.TranslateText(vn);
+        vn = cc.postTranslation(ref groups, vn);
 
         vn = GARVILINTranslatePro.PostTranslate(gamepath, uid, vn);
 
