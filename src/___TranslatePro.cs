@@ -137,15 +137,16 @@ public class GameTranslate : IGameTranslate
     private CommonTranslator cc = new CommonTranslator();
     public virtual string TranslateEN(string path, string en)
     {
+        string common;
+        if (cc.canProcessTranslate(en, en.Length) == -1)
+            return en;
+        if (CommonTranslator.commons.TryGetValue(en.ToUpper(), out common))
+            return common;
         FileInfo fi = new FileInfo(path);
         string gamepath = fi.Directory.FullName;
         // The uid is the file name up to its first dot, so "a.en.txt" and "a.subtitle" share the
         // same "a.meta" placeholder file.
         string uid = fi.Name.Split('.')[0];
-        if (cc.canProcessTranslate(en, en.Length) == -1)
-            return en;
-        if (CommonTranslator.commons.ContainsKey(en.ToUpper()))
-            return CommonTranslator.commons[en.ToUpper()];
         string vn = GARVILINTranslatePro.PreTranslate(gamepath, uid, en);
         Dictionary<string, string> groups = new Dictionary<string, string>();
         vn = cc.preTranslation(ref groups, vn);
@@ -357,9 +358,8 @@ class SubtitlePro
                     sb.Append(line);
                 else
                 {
-                    string line1 = line.Replace('\r'.ToString(), "");
                     sb.Append('\n'.ToString());
-                    sb.Append(line1);
+                    sb.Append(line);
                 }
             }
         }
