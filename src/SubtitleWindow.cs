@@ -29,6 +29,7 @@ namespace RalbeNor
             text.ForeColor = Color.White;
             text.Font = new Font(FontFamily.GenericSansSerif, 16);
             text.TextAlign = ContentAlignment.MiddleCenter;
+            text.UseMnemonic = false;
             Controls.Add(text);
             timer.Interval = 500;
             timer.Tick += (s, e) => Tick();

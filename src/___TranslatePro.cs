@@ -72,9 +72,9 @@ public class GARVILINTranslatePro
         }
 
 
-        // The placeholder map is written only when the file does not exist yet. A later call for
-        // the same uid keeps the first map, even if this text produced different pieces.
-        if (dicts.Count > 0 && !File.Exists(path))
+        // The placeholder map is written for each text, so a later call for the same uid replaces
+        // the map of the text before it.
+        if (dicts.Count > 0)
         {
             StringBuilder sb = new StringBuilder();
             foreach (string k in dicts.Keys)
@@ -164,12 +164,12 @@ public class P4GGameTranslate : GameTranslate
     public static string GAME { get { return "P4G"; } }
     public override string TranslateEN(string path, string EN)
     {
-        // A matching .dialog file sends the whole text through translation unchanged; only other
-        // files get the binary header and trailer trimmed below.
-        if (File.Exists(path.Replace(".subtitle", ".dialog")))
+        // A .dialog file, or a .subtitle file with a matching .dialog file, goes through translation
+        // whole; only other files get the binary header and trailer trimmed below.
+        if ((path.Contains(".subtitle") || path.Contains(".dialog")) && File.Exists(path.Replace(".subtitle", ".dialog")))
         {
             string vn1 = (base.TranslateEN(path, EN));
-            File.WriteAllText(path.Replace(".en.txt", ".txt"), vn1);
+            File.WriteAllText(path.Replace(".en.txt", "") + ".txt", vn1);
             return vn1;
         }
 
@@ -226,7 +226,7 @@ public class P4GGameTranslate : GameTranslate
 
 
 
-                File.WriteAllText(path.Replace(".en.txt", ".txt"), vn);
+                File.WriteAllText(path.Replace(".en.txt", "") + ".txt", vn);
                 return vn;
             }
         }
@@ -757,9 +757,10 @@ class GARVILINUtilities
     {
         System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
         string url = String.Format(TranslateUrl + "/translate_a/single?client=gtx&sl=" +
-            SrcLanguage + "&tl=" + Language + "&dt=t&q={0}", Uri.EscapeUriString(input));
-        System.Net.WebClient webClient = new System.Net.WebClient();
-        var result = webClient.DownloadData(url);
+            SrcLanguage + "&tl=" + Language + "&dt=t&q={0}", Uri.EscapeDataString(input));
+        byte[] result;
+        using (System.Net.WebClient webClient = new System.Net.WebClient())
+            result = webClient.DownloadData(url);
         var strResult = Encoding.UTF8.GetString(result);
         string ret = string.Empty;
         try

@@ -25,6 +25,9 @@ public class P4GTests
 
         Assert.Equal("Xin chào thế giới. Ở đâu là bạn?", vn);
         Assert.Equal(vn, File.ReadAllText(Path.Combine(AppFolder.Dir, "evt.subtitle.txt")));
+
+        path = Dump("evt2.en.txt", "Hello world.\nWhere are you?");
+        Assert.Equal(vn, new P4GGameTranslate().TranslateEN(path, File.ReadAllText(path)));
     }
 
     [Fact]
@@ -36,6 +39,12 @@ public class P4GTests
         new P4GGameTranslate().TranslateEN(path, File.ReadAllText(path));
 
         Assert.Equal("Tốt buổi sáng.\nGặp bạn.", File.ReadAllText(Path.Combine(AppFolder.Dir, "talk.subtitle.txt")));
+
+        path = AppFolder.Write("chat.subtitle", "See you.");
+        AppFolder.Write("chat.dialog", "See you.");
+        new P4GGameTranslate().TranslateEN(path, "See you.");
+        Assert.Equal("See you.", File.ReadAllText(path));
+        Assert.Equal("Gặp bạn.", File.ReadAllText(path + ".txt"));
     }
 
     [Fact]

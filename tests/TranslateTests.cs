@@ -7,7 +7,7 @@ using Xunit;
 public class TranslateTests
 {
     [Fact]
-    public void MarkupIsKeptAroundTranslatedWordsAndTheFirstMapIsKept()
+    public void MarkupIsKeptAroundTranslatedWordsAndEachTextGetsItsOwnMap()
     {
         GameTranslate game = new GameTranslate();
         string path = AppFolder.Write("scene.en.txt", "<b>Hello</b> world. Welcome to {town}!");
@@ -15,7 +15,8 @@ public class TranslateTests
         Assert.Equal("<b>Xin chào</b> thế giới. Chào mừng đến {town}!", game.TranslateEN(path, File.ReadAllText(path)));
         Assert.True(File.Exists(Path.Combine(AppFolder.Dir, "scene.meta")));
 
-        Assert.Equal("<b>Tốt</b> buổi sáng.", game.TranslateEN(path, "<i>Good</i> morning."));
+        Assert.Equal("<i>Tốt</i> buổi sáng.", game.TranslateEN(path, "<i>Good</i> morning."));
+        Assert.Equal("Gặp bạn # 5&6.", game.TranslateEN(path, "See you # 5&6."));
     }
 
     [Fact]
