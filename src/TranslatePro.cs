@@ -168,9 +168,9 @@ public class P4GGameTranslate : GameTranslate
         // whole; only other files get the binary header and trailer trimmed below.
         if ((path.Contains(".subtitle") || path.Contains(".dialog")) && File.Exists(path.Replace(".subtitle", ".dialog")))
         {
-            string vn1 = (base.TranslateEN(path, EN));
-            File.WriteAllText(path.Replace(".en.txt", "") + ".txt", vn1);
-            return vn1;
+            string vn = base.TranslateEN(path, EN);
+            File.WriteAllText(path.Replace(".en.txt", "") + ".txt", vn);
+            return vn;
         }
 
 
@@ -241,17 +241,16 @@ class SubtitlePro
     public Queue<string> last = new Queue<string>();
     public static String getMd5(String en)
     {
-        var result = en;
         // 流程，对字符数组（转换成UTF8字节）进行MD5计算，再把返回的字节数组进行遍历成字符串
         try
         {
             // The hash is taken over UTF-8 bytes and printed as 32 uppercase hex digits; on any
             // failure the input string itself is returned as the key.
-            var x2es = Encoding.UTF8.GetBytes(en);
+            var bytes = Encoding.UTF8.GetBytes(en);
 
             using (var md5Hash = System.Security.Cryptography.MD5.Create())
             {
-                byte[] data = md5Hash.ComputeHash(x2es);
+                byte[] data = md5Hash.ComputeHash(bytes);
                 StringBuilder sb = new StringBuilder();
                 for (int i = 0; i < data.Length; i++)
                 {
@@ -263,7 +262,7 @@ class SubtitlePro
 
         }
         catch { }
-        return result;
+        return en;
     }
     public void Log(string msg, string prefix = "")
     {
@@ -349,25 +348,23 @@ class SubtitlePro
             Log(s, "Present");
             // Lines are split on '\n' and '\r' is removed, so the result holds no blank entries
             // and no carriage returns.
-            string[] lines = s.Replace('\r'.ToString(), "").Split('\n');
+            string[] lines = s.Replace("\r", "").Split('\n');
             foreach (string line in lines)
             {
-                if (string.IsNullOrEmpty(line) || line.Length == 0)
+                if (string.IsNullOrEmpty(line))
                     continue;
                 if (sb.Length == 0)
                     sb.Append(line);
                 else
                 {
-                    sb.Append('\n'.ToString());
+                    sb.Append('\n');
                     sb.Append(line);
                 }
             }
         }
         if (sb.Length > 0)
         {
-            string[] lines = sb.ToString().Split('\n');
-            sb.Clear();
-            return lines;
+            return sb.ToString().Split('\n');
         }
         else
             return new string[0];
@@ -640,9 +637,8 @@ class CommonTranslator : IGARVILINTranslator
     {
         try
         {
-            string EN1 = EN.ToUpper();
             // Known menu words return 0 before the number and file-name checks.
-            if (commons.ContainsKey(EN1))
+            if (commons.ContainsKey(EN.ToUpper()))
                 return 0;
 
             if (Regex.IsMatch(EN, "^\\+\\d+$", RegexOptions.IgnoreCase))
@@ -771,7 +767,7 @@ class GARVILINUtilities
             var translationItems = jsonData[0];
             foreach (object item in translationItems)
             {
-                IEnumerable translationLineObject = (item as IEnumerable);
+                IEnumerable translationLineObject = item as IEnumerable;
                 IEnumerator translationLineString = translationLineObject.GetEnumerator();
                 translationLineString.MoveNext();
                 ret += string.Format(" {0}", Convert.ToString(translationLineString.Current));
