@@ -175,21 +175,21 @@ public class P4GGameTranslate : GameTranslate
 
 
         byte[] allBytes = File.ReadAllBytes(path);
-        string EN1 = Encoding.ASCII.GetString(allBytes);
+        string text = Encoding.ASCII.GetString(allBytes);
 
-        if (Regex.IsMatch(EN1, "[A-Z][a-z]"))
+        if (Regex.IsMatch(text, "[A-Z][a-z]"))
         {
             // The first capital letter followed by a lowercase one marks where readable text
             // begins; everything before it is treated as header bytes.
-            int idx = Regex.Match(EN1, "[A-Z][a-z]").Index;
+            int idx = Regex.Match(text, "[A-Z][a-z]").Index;
 
 
             if (idx > 0)
             {
-                byte[] otherData = null;
-                if (Regex.IsMatch(EN1, "([a-z]\\.)|([a-z]\\!)|([a-z]\\?)", RegexOptions.Multiline))
+                byte[] trailer = null;
+                if (Regex.IsMatch(text, "([a-z]\\.)|([a-z]\\!)|([a-z]\\?)", RegexOptions.Multiline))
                 {
-                    var mc = Regex.Matches(EN1, "([a-z]\\.)|([a-z]\\!)|([a-z]\\?)", RegexOptions.Multiline);
+                    var mc = Regex.Matches(text, "([a-z]\\.)|([a-z]\\!)|([a-z]\\?)", RegexOptions.Multiline);
                     // The text ends just after the last lowercase letter followed by '.', '!' or
                     // '?'; the +2 keeps both characters. Example: a last match at index 40 gives
                     // len 42.
@@ -197,30 +197,30 @@ public class P4GGameTranslate : GameTranslate
                     Console.WriteLine("Found at " + len);
 
                     // ASCII decoding gives one char per byte, so string offsets equal byte offsets
-                    // and EN1.Length equals allBytes.Length.
-                    otherData = new byte[EN1.Length - len];
-                    Buffer.BlockCopy(allBytes, len, otherData, 0, otherData.Length);
+                    // and text.Length equals allBytes.Length.
+                    trailer = new byte[text.Length - len];
+                    Buffer.BlockCopy(allBytes, len, trailer, 0, trailer.Length);
                 }
                 else
                 {
-                    return EN1;
+                    return text;
                 }
 
-                byte[] otherData1 = new byte[idx];
+                byte[] header = new byte[idx];
 
                 byte[] data = new byte[allBytes.Length - idx];
-                Buffer.BlockCopy(allBytes, 0, otherData1, 0, otherData1.Length);
+                Buffer.BlockCopy(allBytes, 0, header, 0, header.Length);
                 Buffer.BlockCopy(allBytes, idx, data, 0, data.Length);
 
-                if (otherData != null)
+                if (trailer != null)
                 {
                     // Rebuilt to exclude the trailing bytes: data covers from idx up to the last
                     // sentence end.
-                    data = new byte[allBytes.Length - idx - otherData.Length];
+                    data = new byte[allBytes.Length - idx - trailer.Length];
                     Buffer.BlockCopy(allBytes, idx, data, 0, data.Length);
                 }
-                EN1 = Encoding.ASCII.GetString(data);
-                string vn = base.TranslateEN(path, EN1);
+                text = Encoding.ASCII.GetString(data);
+                string vn = base.TranslateEN(path, text);
                 // Line breaks are flattened to spaces before the text is written.
                 vn = vn.Replace("\n", " ");
 
@@ -230,7 +230,7 @@ public class P4GGameTranslate : GameTranslate
                 return vn;
             }
         }
-        return EN1;
+        return text;
     }
 }
 class SubtitlePro
