@@ -134,11 +134,11 @@ public interface IGameTranslate
 }
 public class GameTranslate : IGameTranslate
 {
-    private CommonTranslator cc = new CommonTranslator();
+    private CommonTranslator commonTranslator = new CommonTranslator();
     public virtual string TranslateEN(string path, string en)
     {
         string common;
-        if (cc.canProcessTranslate(en, en.Length) == -1)
+        if (commonTranslator.canProcessTranslate(en, en.Length) == -1)
             return en;
         if (CommonTranslator.commons.TryGetValue(en.ToUpper(), out common))
             return common;
@@ -149,9 +149,9 @@ public class GameTranslate : IGameTranslate
         string uid = fi.Name.Split('.')[0];
         string vn = GARVILINTranslatePro.PreTranslate(gamepath, uid, en);
         Dictionary<string, string> groups = new Dictionary<string, string>();
-        vn = cc.preTranslation(ref groups, vn);
+        vn = commonTranslator.preTranslation(ref groups, vn);
         vn = GARVILINUtilities.TranslateText(vn);
-        vn = cc.postTranslation(ref groups, vn);
+        vn = commonTranslator.postTranslation(ref groups, vn);
 
         vn = GARVILINTranslatePro.PostTranslate(gamepath, uid, vn);
 
@@ -293,7 +293,7 @@ class SubtitlePro
             // Strings shorter than two characters are ignored.
             if (msg.Length < 2)
                 return;
-            string x = getMd5(msg);
+            string key = getMd5(msg);
             Log(msg, "Check");
 
             // A new message that contains the last accepted one is treated as the same line
@@ -308,7 +308,7 @@ class SubtitlePro
             if (last.Contains(msg))
                 return;
 
-            if (!dict.ContainsKey(x))
+            if (!dict.ContainsKey(key))
             {
                 // A message already contained in a shown line is dropped as a fragment of it.
                 foreach (string s in dict.Values)
@@ -319,7 +319,7 @@ class SubtitlePro
                         return;
                     }
                 }
-                dict.Add(x, msg);
+                dict.Add(key, msg);
                 LastSubtitle = msg;
                 // Keeps the queue at three entries.
                 if (last.Count == 3)
@@ -442,19 +442,19 @@ class CommonTranslator : IGARVILINTranslator
         commons.Add("ULTRA", "Cao cấp");
         try
         {
-            string[] args = File.ReadAllLines("GameDict.txt");
-            foreach (string arg in args)
+            string[] lines = File.ReadAllLines("GameDict.txt");
+            foreach (string line in lines)
             {
                 try
                 {
-                    string[] line = arg.Split('|');
+                    string[] parts = line.Split('|');
                     // Keys are upper-cased to match the upper-case lookup in canProcessTranslate.
                     // Later entries in the file replace earlier ones and the built-in list.
-                    line[0] = line[0].ToUpper();
-                    if (!commons.ContainsKey(line[0]))
-                        commons.Add(line[0], line[1]);
+                    parts[0] = parts[0].ToUpper();
+                    if (!commons.ContainsKey(parts[0]))
+                        commons.Add(parts[0], parts[1]);
                     else
-                        commons[line[0]] = line[1];
+                        commons[parts[0]] = parts[1];
                 }
                 catch
                 {
@@ -768,9 +768,9 @@ class GARVILINUtilities
             foreach (object item in translationItems)
             {
                 IEnumerable translationLineObject = item as IEnumerable;
-                IEnumerator translationLineString = translationLineObject.GetEnumerator();
-                translationLineString.MoveNext();
-                ret += string.Format(" {0}", Convert.ToString(translationLineString.Current));
+                IEnumerator translationLineParts = translationLineObject.GetEnumerator();
+                translationLineParts.MoveNext();
+                ret += string.Format(" {0}", Convert.ToString(translationLineParts.Current));
             }
             // Segments are joined with a leading space each; dropping the first character removes
             // the extra one.

@@ -41,10 +41,10 @@ public class CommonTranslatorTests
     [Fact]
     public void PlaceholdersAlternateByParityAndAreRestoredFromSpacedForms()
     {
-        CommonTranslator cc = new CommonTranslator();
+        CommonTranslator commonTranslator = new CommonTranslator();
         Dictionary<string, string> groups = new Dictionary<string, string>();
 
-        Assert.Equal("_00_Hi-01- _02_", cc.preTranslation(ref groups, "<b>Hi</b> |Yu|"));
-        Assert.Equal("<b>Chào</b> |Yu| -03-", cc.postTranslation(ref groups, "_00_Chào- 01 - _02_ -03-"));
+        Assert.Equal("_00_Hi-01- _02_", commonTranslator.preTranslation(ref groups, "<b>Hi</b> |Yu|"));
+        Assert.Equal("<b>Chào</b> |Yu| -03-", commonTranslator.postTranslation(ref groups, "_00_Chào- 01 - _02_ -03-"));
     }
 }
